@@ -1,7 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 
-public enum CameraZoom { NEAR = 1, FAR, BINOCULUS }
+public enum CameraZoom { START = 0, NEAR = 1, FAR, BINOCULUS, SPECTATING, CARRIER_ROUTE_PLACING, BATTLE_END }
 
 public static class CameraZoomMethods {
 

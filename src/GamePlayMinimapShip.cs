@@ -94,7 +94,7 @@ public class GamePlayMinimapShip : MonoBehaviour
         {
             mImage.color = mPlayerColor;
         }
-        else if (mShip.GetShipGamePlayData().GetTeam() == ShipTeam.MyTeam)
+        else if (mShip.GetShipGamePlayData().GetTeam() == ShipTeam.PlayerTeam)
         {
             mImage.color = mPlayerTeamColor;
         }

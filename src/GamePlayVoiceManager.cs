@@ -71,6 +71,7 @@ public class GamePlayVoiceManager : MonoBehaviour
 
     public void OnBattleBegin()
     {
+        PlayRandomVoice(mBattleBegin, mDicBattleBegin);
     }
 
     public void OnEnemyDestroyed()

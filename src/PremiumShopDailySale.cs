@@ -68,9 +68,9 @@ public class PremiumShopDailySale : PremiumShopSaleBase
         switch (mSaleType)
         {
             case PremiumShopDailySaleType.ByDate:
-                // Uses the day of the month (1 to 31) as the calendar index, clamped to the last
+                // Uses the day of the month - 1 (day 1 is entry 0) as the calendar index, clamped to the last
                 // entry when the calendar is shorter.
-                dayIndex = Mathf.Clamp(DateTime.Now.Day, 0, mSaleCalendar.Count - 1);
+                dayIndex = Mathf.Clamp(DateTime.Now.Day - 1, 0, mSaleCalendar.Count - 1);
                 break;
             case PremiumShopDailySaleType.Manual:
                 // Manual mode moves one calendar entry forward each time the stored day of the

@@ -1,0 +1,85 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's part: builds the assets and scenes, then plays a battle or opens the premium shop.
+/// </summary>
+public static class Program
+{
+    public const int sOfflineShips = 5;
+
+    public static int Main(string[] args)
+    {
+        EngineHost.Reset();
+        ExampleAssets.RegisterAll();
+        if (args.Length > 0 && args[0] == "shop")
+        {
+            ShopSceneBuilder.Run();
+            return 0;
+        }
+        return PlayBattle() ? 0 : 1;
+    }
+
+    /// <summary>
+    /// Prepares the offline ships as the menu does and loads the gameplay scene.
+    /// </summary>
+    public static void StartBattle()
+    {
+        GamePlaySceneController.InitNextOfflineShips(sOfflineShips, PlayerShipsState.Instance.GetCurrentInUseShip());
+        SceneManager.LoadScene(Scenes.GAME_PLAY_SCENE);
+    }
+
+    private static bool PlayBattle()
+    {
+        StartBattle();
+        GamePlaySceneController game = GamePlaySceneController.Instance;
+        GamePlayState state = game.GetGamePlayState();
+        int feed = 0;
+        float endTime = -1;
+        Console.WriteLine("Battle: state " + state);
+        for (int frame = 0; frame < 60 * 1000; frame++)
+        {
+            EngineHost.RunFrame(1f / 30f);
+            if (game.GetGamePlayState() != state)
+            {
+                state = game.GetGamePlayState();
+                Console.WriteLine("[" + Time.time.ToString("0.0") + " s] state " + state);
+            }
+            Transform fragsParent = GamePlayFragsIndicator.Instance.transform;
+            for (; feed < fragsParent.childCount; feed++)
+            {
+                GamePlayFragMessage message = fragsParent.GetChild(feed).GetComponent<GamePlayFragMessage>();
+                Console.WriteLine("[" + Time.time.ToString("0.0") + " s] feed: " + EngineHost.Get<Text>(message, "mKiller").text + " > " + EngineHost.Get<Text>(message, "mKilled").text);
+            }
+            if (frame % 900 == 0)
+            {
+                PrintHud();
+            }
+            if (endTime < 0 && (state == GamePlayState.Victory || state == GamePlayState.Defeat))
+            {
+                endTime = Time.time;
+            }
+            if (endTime >= 0 && Time.time > endTime + 1.5f)
+            {
+                break;
+            }
+        }
+        PrintHud();
+        RectTransform endParent = EngineHost.Get<RectTransform>(game, "mLevelEndParent");
+        LevelEndScreenController end = endParent.childCount > 0 ? endParent.GetChild(0).GetComponent<LevelEndScreenController>() : null;
+        Console.WriteLine("End screen: " + (end ? EngineHost.Get<Text>(end, "mResult").text : "none"));
+        Statistics statistics = GameData.Instance.GetStatistics();
+        Console.WriteLine("Saved statistics: " + statistics);
+        return end;
+    }
+
+    private static void PrintHud()
+    {
+        GamePlayGameInfo info = GamePlayGameInfo.Instance;
+        Console.WriteLine("[" + Time.time.ToString("0.0") + " s] HUD: time " + EngineHost.Get<Text>(info, "mTimer").text
+            + ", ships " + EngineHost.Get<Text>(info, "mPlayerTeamSize").text + " vs " + EngineHost.Get<Text>(info, "mEnemyTeamSize").text
+            + ", damage " + EngineHost.Get<Text>(info, "mDamage").text + ", kills " + EngineHost.Get<Text>(info, "mKills").text);
+    }
+}

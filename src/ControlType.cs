@@ -1,0 +1,1 @@
+public enum ControlType { Swipe = 0, Gyroscope }

@@ -1,0 +1,1 @@
+public enum GamePlayFragWeapon { MainGuns = 0, AntiShipSecondGuns, Torpedo, Bomb, Fire, Flood }

@@ -1,0 +1,1 @@
+public enum GraphicsLevel { Min = 0, Medium, Max }

@@ -1,0 +1,1 @@
+public enum InAirWarplaneType { Bomber = 0, DiveBomber, Interceptor }

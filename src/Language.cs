@@ -1,0 +1,1 @@
+public enum Language { EN = 0, RU }

@@ -1,0 +1,5 @@
+// The maker's own namespace; nothing from it is used, but `using MyUnityWrappers;` needs it to exist.
+namespace MyUnityWrappers
+{
+    internal static class Namespace { }
+}

@@ -1,0 +1,1 @@
+public enum ShellType { ArmorPeacing = 0, HiExplosive }

@@ -1,0 +1,1 @@
+public enum ShipState { Fighting = 0, Dead }

@@ -1,0 +1,1 @@
+public enum ShipWeaponType { MainGun = 0, SecondGun, Torpedo }

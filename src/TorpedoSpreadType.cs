@@ -1,0 +1,1 @@
+public enum TorpedoSpreadType { Narrow = 0, Wide }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Weather ids; each map has one MapData per weather.
+/// </summary>
+public enum Weather
+{
+    Clear,
+    Overcast,
+    Storm
+}

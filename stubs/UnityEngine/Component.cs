@@ -1,0 +1,74 @@
+// Unity engine stand-in: Component, Behaviour, MonoBehaviour and coroutine yield instructions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject mGameObject;
+        internal bool mAwoken;
+        internal bool mEnabledState;
+        internal bool mStarted;
+        internal bool mPending;
+
+        public GameObject gameObject { get { return mGameObject; } }
+        public Transform transform { get { return mGameObject.mTransform; } }
+        public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
+
+        public bool CompareTag(string t) { return mGameObject.CompareTag(t); }
+        public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
+        public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool mEnabled = true;
+
+        public bool enabled
+        {
+            get { return mEnabled; }
+            set { if (mEnabled != value) { mEnabled = value; World.Refresh(this); } }
+        }
+
+        public bool isActiveAndEnabled { get { return mEnabled && mGameObject.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
+
+        public void StopCoroutine(IEnumerator routine) { World.StopCoroutines(this, c => c.mRoot == routine); }
+
+        public void StopCoroutine(Coroutine routine) { World.StopCoroutines(this, c => c == routine); }
+
+        public void StopAllCoroutines() { World.StopCoroutines(this, c => true); }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float mSeconds;
+        public WaitForSeconds(float seconds) { mSeconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour mOwner;
+        internal IEnumerator mRoot;
+        internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
+        internal int mWaitKind;
+        internal int mResumeFrame;
+        internal float mResumeTime;
+        internal Coroutine mWaitFor;
+        internal bool mDone;
+    }
+}

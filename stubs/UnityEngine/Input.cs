@@ -1,0 +1,153 @@
+// Unity engine stand-in: Input, KeyCode, Touch, TouchPhase, Screen, Application, Time and Debug.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> sHeld = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sUp = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sPendingDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sPendingUp = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition { get; internal set; }
+        public static Vector3 acceleration { get; internal set; }
+        public static Touch[] touches { get; internal set; } = new Touch[0];
+        public static int touchCount { get { return touches.Length; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
+
+        public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        internal static void Press(KeyCode key)
+        {
+            if (sHeld.Add(key)) sPendingDown.Add(key);
+        }
+
+        internal static void Release(KeyCode key)
+        {
+            if (sHeld.Remove(key)) sPendingUp.Add(key);
+        }
+
+        internal static void BeginFrame()
+        {
+            sDown.UnionWith(sPendingDown);
+            sUp.UnionWith(sPendingUp);
+            sPendingDown.Clear();
+            sPendingUp.Clear();
+        }
+
+        internal static void EndFrame()
+        {
+            sDown.Clear();
+            sUp.Clear();
+        }
+
+        internal static void Clear()
+        {
+            sHeld.Clear();
+            sDown.Clear();
+            sUp.Clear();
+            sPendingDown.Clear();
+            sPendingUp.Clear();
+            mousePosition = Vector3.zero;
+            acceleration = Vector3.zero;
+            touches = new Touch[0];
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1920;
+        public static int height { get; internal set; } = 1080;
+    }
+
+    public static class Application
+    {
+        public static bool isMobilePlatform { get; internal set; }
+        public static string persistentDataPath { get; internal set; } = CreateDataPath();
+
+        private static string CreateDataPath()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+    }
+
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+        }
+
+        internal static void Clear()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+            frameCount = 0;
+            timeScale = 1;
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+
+        public static void LogError(object message)
+        {
+            EngineHost.LoggedErrors.Add(Convert.ToString(message));
+            Console.WriteLine("Error: " + message);
+        }
+
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception exception) { LogError(exception); }
+    }
+}
