@@ -21,8 +21,6 @@ public static partial class GamePlaySceneBuilder
     private static GamePlayShipTypeIcon sShipTypeIcon;
     private static GameObject sMusicButton;
     private static GameObject sMusic;
-    private static GameObject sExplosion;
-    private static GameObject sWaterImpact;
 
     public static void Register()
     {
@@ -53,8 +51,8 @@ public static partial class GamePlaySceneBuilder
         game.AddComponent<GamePlayTorpedoesManager>();
         game.AddComponent<GamePlayInAirWarplanesManager>();
         Set(game.AddComponent<GamePlayShipsManager>(), "mBotLevel", GamePlayBotDifficultyLevel.Experienced);
-        Set(game.AddComponent<GamePlayProjectileHitFXManager>(), "mPrefab", sExplosion);
-        Set(game.AddComponent<GamePlayWaterImpactManager>(), "mPrefab", sWaterImpact);
+        Set(game.AddComponent<GamePlayProjectileHitFXManager>(), "mPrefab", Resources.Load<GameObject>(MapAssets.sExplosionPath));
+        Set(game.AddComponent<GamePlayWaterImpactManager>(), "mPrefab", Resources.Load<GameObject>(MapAssets.sWaterImpactPath));
 
         RectTransform canvas = Ui("Canvas", null, 960, 540, 1920, 1080);
         BuildHud(canvas);

@@ -60,8 +60,6 @@ public static partial class GamePlaySceneBuilder
         sMusicButton = Ui<Button>("iOSMusicButton", null, 0, 0, 80, 80).gameObject;
         sMusic = new GameObject("iOSMusic");
         sMusic.AddComponent<AudioSource>();
-        sExplosion = new GameObject("ProjectileExplosion");
-        sWaterImpact = new GameObject("WaterImpact");
     }
 
     private static void BuildHud(RectTransform canvas)

@@ -21,15 +21,15 @@ public static class ShipAssets
     {
         Spec[] specs =
         {
-            new Spec { mType = ShipType.Destroyer, mHP = 8000, mUnlockLevel = 1, mShells = 300, mLength = 110, mWidth = 12,
+            new Spec { mType = ShipType.Destroyer, mHP = 10000, mUnlockLevel = 1, mShells = 300, mLength = 110, mWidth = 12,
                 mMaxSpeed = 36, mAcceleration = 4, mTurnSpeed = 12, mCameraZoom = 20, mShellScale = 1f, mMainTurrets = 2,
-                mBarrels = 2, mApDamage = 300, mHeDamage = 250, mMainReload = 4, mSecondGuns = 2, mTorpedoes = true, mTorpedoDamage = 1500 },
-            new Spec { mType = ShipType.Cruiser, mHP = 14000, mUnlockLevel = 5, mShells = 200, mLength = 180, mWidth = 20,
+                mBarrels = 2, mApDamage = 75, mHeDamage = 60, mMainReload = 4, mSecondGuns = 2, mTorpedoes = true, mTorpedoDamage = 500 },
+            new Spec { mType = ShipType.Cruiser, mHP = 18000, mUnlockLevel = 5, mShells = 200, mLength = 180, mWidth = 20,
                 mMaxSpeed = 32, mAcceleration = 3, mTurnSpeed = 8, mCameraZoom = 30, mShellScale = 1.5f, mMainTurrets = 3,
-                mBarrels = 3, mApDamage = 500, mHeDamage = 400, mMainReload = 7, mSecondGuns = 4, mTorpedoes = true, mTorpedoDamage = 1800 },
-            new Spec { mType = ShipType.Battleship, mHP = 24000, mUnlockLevel = 10, mShells = 150, mLength = 250, mWidth = 32,
+                mBarrels = 3, mApDamage = 120, mHeDamage = 100, mMainReload = 7, mSecondGuns = 4, mTorpedoes = true, mTorpedoDamage = 600 },
+            new Spec { mType = ShipType.Battleship, mHP = 30000, mUnlockLevel = 10, mShells = 150, mLength = 250, mWidth = 32,
                 mMaxSpeed = 28, mAcceleration = 2, mTurnSpeed = 6, mCameraZoom = 40, mShellScale = 2f, mMainTurrets = 3,
-                mBarrels = 3, mApDamage = 900, mHeDamage = 700, mMainReload = 12, mSecondGuns = 6, mTorpedoes = false },
+                mBarrels = 3, mApDamage = 220, mHeDamage = 180, mMainReload = 12, mSecondGuns = 6, mTorpedoes = false },
         };
 
         EngineHost.CreatingAssets = true;
@@ -92,7 +92,7 @@ public static class ShipAssets
         for (int i = 0; i < spec.mSecondGuns; i++)
         {
             float x = (i % 2 == 0 ? 0.4f : -0.4f) * spec.mWidth;
-            TurretInstance turret = Turret(root, "SecondGun" + i, new Vector3(x, deck + 1, spec.mLength * (0.1f - 0.1f * (i / 2))), 1, 0.5f, 2f, 60, 80, secondSpots);
+            TurretInstance turret = Turret(root, "SecondGun" + i, new Vector3(x, deck + 1, spec.mLength * (0.1f - 0.1f * (i / 2))), 1, 0.5f, 2f, 15, 20, secondSpots);
             SecondGunLevel(turret, 1500f);
             EngineHost.Set(turret.gameObject.AddComponent<AntiAircraftTurretController>(), "mRadar", radar);
         }

@@ -7,7 +7,7 @@ public class FPSCalculator : MonoBehaviour
 
     private float mMinFPS = float.MaxValue;
     private float mMaxFPS;
-    private float mTotalTime;
+    private double mTotalTime;
     private int mFrames;
 
     public static FPSCalculator Instance
@@ -45,6 +45,6 @@ public class FPSCalculator : MonoBehaviour
     /// <summary>Frames counted over the time they took.</summary>
     public float GetSceneAverageFPS()
     {
-        return mFrames > 0 ? mFrames / mTotalTime : 0f;
+        return mFrames > 0 ? (float)(mFrames / mTotalTime) : 0f;
     }
 }

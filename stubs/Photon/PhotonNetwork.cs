@@ -15,7 +15,6 @@ public static class PhotonNetwork
 
     public static bool inRoom { get; set; }
     public static ConnectionState connectionState { get; set; }
-    public static int ServerTimestamp { get { return (int)(UnityEngine.Time.time * 1000); } }
 
     public static void Disconnect()
     {

@@ -15,15 +15,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return mGameObject; } }
         public Transform transform { get { return mGameObject.mTransform; } }
-        public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 
-        public bool CompareTag(string t) { return mGameObject.CompareTag(t); }
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -35,8 +28,6 @@ namespace UnityEngine
             get { return mEnabled; }
             set { if (mEnabled != value) { mEnabled = value; World.Refresh(this); } }
         }
-
-        public bool isActiveAndEnabled { get { return mEnabled && mGameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

@@ -36,8 +36,6 @@ namespace UnityEngine
         public bool activeSelf { get { return mActiveSelf; } }
         public bool activeInHierarchy { get { return mActiveSelf && (mTransform.mParent == null || mTransform.mParent.mGameObject.activeInHierarchy); } }
 
-        public bool CompareTag(string t) { return mTag == t; }
-
         public void SetActive(bool value)
         {
             if (value == mActiveSelf) return;
@@ -81,49 +79,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            foreach (Component c in mComponents)
-            {
-                if (c is T) list.Add((T)(object)c);
-            }
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            Collect(this, includeInactive, list);
-            return list.ToArray();
-        }
-
-        private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
-        {
-            if (!includeInactive && !go.activeInHierarchy) return;
-            list.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.mTransform.mChildren)
-            {
-                Collect(child.mGameObject, includeInactive, list);
-            }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = mTransform; t != null; t = t.mParent)
-            {
-                T c = t.mGameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             GameObject[] all = FindGameObjectsWithTag(tag);
@@ -133,12 +88,6 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return World.FindObjects(go => go.mTag == tag);
-        }
-
-        public static GameObject Find(string name)
-        {
-            GameObject[] all = World.FindObjects(go => go.mName == name);
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }

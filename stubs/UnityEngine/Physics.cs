@@ -1,6 +1,5 @@
-// Unity engine stand-in: Collider, BoxCollider, Physics ray casts, RaycastHit and LayerMask.
+// Unity engine stand-in: Collider, BoxCollider, Physics.RaycastNonAlloc, RaycastHit and LayerMask.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -77,14 +76,14 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
-        public static bool queriesHitTriggers = true;
 
-        private static List<RaycastHit> CastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction query)
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity,
+            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            List<RaycastHit> hits = new List<RaycastHit>();
+            int n = 0;
             direction = direction.normalized;
-            if (direction == Vector3.zero) return hits;
-            bool triggers = query == QueryTriggerInteraction.Collide || (query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            if (direction == Vector3.zero) return 0;
+            bool triggers = queryTriggerInteraction != QueryTriggerInteraction.Ignore;
             foreach (GameObject go in World.sObjects)
             {
                 if (go.mIsAsset || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
@@ -92,37 +91,10 @@ namespace UnityEngine
                 {
                     Collider col = c as Collider;
                     RaycastHit hit;
-                    if (col != null && col.mEnabled && (triggers || !col.mIsTrigger) && col.Raycast(origin, direction, maxDistance, out hit)) hits.Add(hit);
+                    if (n < results.Length && col != null && col.mEnabled && (triggers || !col.mIsTrigger) && col.Raycast(origin, direction, maxDistance, out hit)) results[n++] = hit;
                 }
             }
-            return hits;
-        }
-
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            List<RaycastHit> hits = CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
-            int n = Math.Min(hits.Count, results.Length);
-            for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            hitInfo = new RaycastHit();
-            List<RaycastHit> hits = CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
-            foreach (RaycastHit h in hits)
-            {
-                if (hitInfo.collider == null || h.distance < hitInfo.distance) hitInfo = h;
-            }
-            return hits.Count > 0;
         }
     }
 
@@ -131,11 +103,6 @@ namespace UnityEngine
         private static readonly string[] sNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "TerrainProjectileCollider", "ShipHullCollider", "ShipDeckAndTowerCollider" };
 
-        public int value;
-
         public static int NameToLayer(string layerName) { return Array.IndexOf(sNames, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < sNames.Length ? sNames[layer] : ""; }
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 }

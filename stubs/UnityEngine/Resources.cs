@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public TextAsset(string text) { mText = text; }
         public string text { get { return mText; } }
-        public override string ToString() { return mText; }
     }
 
     public static class Resources
@@ -89,16 +88,14 @@ namespace UnityEngine
             string name = Path.GetFileNameWithoutExtension(file);
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
-                case ".txt": case ".json": case ".xml": case ".bytes": case ".csv":
+                case ".txt":
                     o = new TextAsset(File.ReadAllText(file));
                     break;
-                case ".wav": case ".ogg": case ".mp3":
+                case ".wav": case ".ogg":
                     o = new AudioClip { mLength = WavLength(file) };
                     break;
-                case ".png": case ".jpg":
-                    Texture2D tex = new Texture2D(0, 0);
-                    tex.mName = name;
-                    o = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f)) : tex;
+                case ".png":
+                    o = type == typeof(Sprite) ? (Object)new Sprite() : new Texture2D(0, 0);
                     break;
                 default:
                     return null;

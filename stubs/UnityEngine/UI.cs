@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> mListeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { mListeners.Add(call); }
-        public void RemoveListener(UnityAction call) { mListeners.Remove(call); }
-        public void RemoveAllListeners() { mListeners.Clear(); }
 
         public void Invoke()
         {
@@ -27,12 +25,8 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         internal float mAlpha = 1;
-        internal bool mInteractable = true;
-        internal bool mBlocksRaycasts = true;
 
         public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-        public bool interactable { get { return mInteractable; } set { mInteractable = value; } }
-        public bool blocksRaycasts { get { return mBlocksRaycasts; } set { mBlocksRaycasts = value; } }
     }
 }
 
@@ -42,21 +36,16 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         internal Color mColor = Color.white;
-        internal bool mRaycastTarget = true;
 
         public virtual Color color { get { return mColor; } set { mColor = value; } }
-        public bool raycastTarget { get { return mRaycastTarget; } set { mRaycastTarget = value; } }
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
     public class Text : Graphic
     {
         internal string mText = "";
-        internal int mFontSize = 14;
         internal bool mSupportRichText = true;
 
         public string text { get { return mText; } set { mText = value ?? ""; } }
-        public int fontSize { get { return mFontSize; } set { mFontSize = value; } }
         public bool supportRichText { get { return mSupportRichText; } set { mSupportRichText = value; } }
     }
 
@@ -77,12 +66,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : MonoBehaviour
-    {
-        internal bool mInteractable = true;
-
-        public bool interactable { get { return mInteractable; } set { mInteractable = value; } }
-    }
+    public class Selectable : MonoBehaviour { }
 
     public class Button : Selectable
     {
@@ -97,9 +81,7 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         internal float mValue;
-        internal float mSize = 0.2f;
 
         public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
-        public float size { get { return mSize; } set { mSize = Mathf.Clamp01(value); } }
     }
 }
