@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -36,7 +37,7 @@ public static class Program
         StartBattle();
         GamePlaySceneController game = GamePlaySceneController.Instance;
         GamePlayState state = game.GetGamePlayState();
-        int feed = 0;
+        HashSet<GamePlayFragMessage> feed = new HashSet<GamePlayFragMessage>();
         float endTime = -1;
         Console.WriteLine("Battle: state " + state);
         for (int frame = 0; frame < 60 * 1000; frame++)
@@ -48,10 +49,11 @@ public static class Program
                 Console.WriteLine("[" + Time.time.ToString("0.0") + " s] state " + state);
             }
             Transform fragsParent = GamePlayFragsIndicator.Instance.transform;
-            for (; feed < fragsParent.childCount; feed++)
+            foreach (Transform child in fragsParent)
             {
-                GamePlayFragMessage message = fragsParent.GetChild(feed).GetComponent<GamePlayFragMessage>();
-                Console.WriteLine("[" + Time.time.ToString("0.0") + " s] feed: " + EngineHost.Get<Text>(message, "mKiller").text + " > " + EngineHost.Get<Text>(message, "mKilled").text);
+                GamePlayFragMessage message = child.GetComponent<GamePlayFragMessage>();
+                if (feed.Add(message))
+                    Console.WriteLine("[" + Time.time.ToString("0.0") + " s] feed: " + EngineHost.Get<Text>(message, "mKiller").text + " > " + EngineHost.Get<Text>(message, "mKilled").text);
             }
             if (frame % 900 == 0)
             {
@@ -70,8 +72,14 @@ public static class Program
         RectTransform endParent = EngineHost.Get<RectTransform>(game, "mLevelEndParent");
         LevelEndScreenController end = endParent.childCount > 0 ? endParent.GetChild(0).GetComponent<LevelEndScreenController>() : null;
         Console.WriteLine("End screen: " + (end ? EngineHost.Get<Text>(end, "mResult").text : "none"));
-        Statistics statistics = GameData.Instance.GetStatistics();
-        Console.WriteLine("Saved statistics: " + statistics);
+        string saved = "";
+        foreach (string field in new[] { "StatisticsSkill.mKills", "StatisticsSkill.mDamage", "StatisticsSkill.mTime", "StatisticsSkill.mDeaths",
+            "StatisticsTeamPlay.mVictories", "StatisticsTeamPlay.mDefeats", "StatisticsMainGuns.mHits", "StatisticsTorpedoes.mHits" })
+        {
+            string[] parts = field.Split('.');
+            saved += " " + field + "=" + SavedData.Instance.GetInt(SaveKeys.GetStatistics(parts[0], parts[1]), 0);
+        }
+        Console.WriteLine("Saved statistics:" + saved);
         return end;
     }
 

@@ -28,7 +28,7 @@ public class GamePlayBotTorpedoes {
         mBotLevel = botLevel;
         // Every bot throw uses the narrow spread, since it is the manager's active type passed at
         // line 82.
-        mShip.GetShipTorpedoesManager().SetActiveSpreadType(TorpedoSpreadType.Wide);
+        mShip.GetShipTorpedoesManager().SetActiveSpreadType(TorpedoSpreadType.Narrow);
         mEnemies = new List<Ship>();
         ShipTeam enemyTeam = ShipTeamMethods.GetOther(mShip.GetShipGamePlayData().GetTeam());
         GamePlayShipsManager shipsManager = GamePlayShipsManager.Instance;

@@ -14,9 +14,4 @@ public class LevelEndScreenController : MonoBehaviour
     {
         mResult.text = LanguageManager.Instance.GetTextValue("LevelEnd" + GamePlaySceneController.Instance.GetGamePlayState());
     }
-
-    public string GetResultText()
-    {
-        return mResult.text;
-    }
 }
