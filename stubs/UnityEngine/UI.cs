@@ -43,10 +43,8 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         internal string mText = "";
-        internal bool mSupportRichText = true;
 
         public string text { get { return mText; } set { mText = value ?? ""; } }
-        public bool supportRichText { get { return mSupportRichText; } set { mSupportRichText = value; } }
     }
 
     public class Image : Graphic
