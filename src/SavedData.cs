@@ -83,11 +83,6 @@ public class SavedData
         return mValues.TryGetValue(key, out value) ? value : defaultValue;
     }
 
-    public void SetString(string key, string value)
-    {
-        Set(key, value);
-    }
-
     private void Set(string key, string value)
     {
         mValues[key] = value;

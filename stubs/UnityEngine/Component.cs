@@ -34,10 +34,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
 
-        public void StopCoroutine(IEnumerator routine) { World.StopCoroutines(this, c => c.mRoot == routine); }
-
-        public void StopCoroutine(Coroutine routine) { World.StopCoroutines(this, c => c == routine); }
-
         public void StopAllCoroutines() { World.StopCoroutines(this, c => true); }
     }
 
@@ -54,7 +50,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour mOwner;
-        internal IEnumerator mRoot;
         internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         internal int mWaitKind;
         internal int mResumeFrame;

@@ -76,7 +76,6 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches) { Input.touches = touches ?? new Touch[0]; }
         public static void SetAcceleration(Vector3 acceleration) { Input.acceleration = acceleration; }
         public static void SetMobile(bool mobile) { Application.isMobilePlatform = mobile; }
-        public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
         public static void SetPersistentDataPath(string path) { Directory.CreateDirectory(path); Application.persistentDataPath = path; }
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
         public static Vector3 acceleration { get; internal set; }
         public static Touch[] touches { get; internal set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
@@ -122,7 +120,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 
         public static void LogError(object message)

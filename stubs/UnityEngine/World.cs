@@ -243,7 +243,6 @@ namespace UnityEngine
             }
             Coroutine co = new Coroutine();
             co.mOwner = owner;
-            co.mRoot = routine;
             co.mStack.Push(routine);
             sCoroutines.Add(co);
             Step(co);
