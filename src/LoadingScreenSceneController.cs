@@ -8,12 +8,6 @@ public static class LoadingScreenSceneController
         sNextSceneToLoad = scene;
     }
 
-    /// <summary>The pending scene, or null when none.</summary>
-    public static string GetNextSceneToLoad()
-    {
-        return sNextSceneToLoad;
-    }
-
     public static void OnGamePlayEntered()
     {
         sNextSceneToLoad = null;

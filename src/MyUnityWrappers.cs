@@ -1,5 +1,4 @@
 // The maker's own namespace; nothing from it is used, but `using MyUnityWrappers;` needs it to exist.
 namespace MyUnityWrappers
 {
-    internal static class Namespace { }
 }

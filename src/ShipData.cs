@@ -31,11 +31,6 @@ public class ShipData : MonoBehaviour
         return GetComponent<Ship>();
     }
 
-    public string GetName()
-    {
-        return mName;
-    }
-
     public ShipType GetShipType()
     {
         return mShipType;

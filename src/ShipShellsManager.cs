@@ -26,11 +26,6 @@ public class ShipShellsManager : MonoBehaviour
         return mActiveShellType;
     }
 
-    public void SetActiveShellType(ShellType type)
-    {
-        mActiveShellType = type;
-    }
-
     /// <summary>
     /// Takes up to count shells of the type and returns how many were taken.
     /// </summary>

@@ -27,6 +27,7 @@ public class BattleFlowTests
 	}
 
 	private static int Saved(string record, string field) { return SavedData.Instance.GetInt(SaveKeys.GetStatistics("Statistics" + record, field), 0); }
+	private static string NextScene() { return (string)typeof(LoadingScreenSceneController).GetField("sNextSceneToLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null); }
 	private static int Events(string name) { return AnalyticsManager.Instance.Events.Count(e => e.StartsWith(name)); }
 
 	private static bool Shown(object ui) { return EngineHost.Get<GameObject>(ui, "mContent").activeSelf; }
@@ -58,7 +59,7 @@ public class BattleFlowTests
 			EngineHost.SetAcceleration(tilt);
 		}, 1);
 		Is(GamePlayState.Calibrating);
-		Assert.Null(LoadingScreenSceneController.GetNextSceneToLoad());
+		Assert.Null(NextScene());
 		Assert.True(!MainMenuSceneController.sForcedGoToMenu && MainMenuSceneController.sNeedToShowAds);
 		Assert.False(EngineHost.Get<bool>(SavedData.Instance, "mAutoSaving"));
 		Assert.Equal(fog, RenderSettings.fog);
@@ -136,7 +137,7 @@ public class BattleFlowTests
 		Assert.Equal(1, Saved("TeamPlay", "mDefeats"));
 		Assert.Equal(1, Saved("Skill", "mDeaths"));
 		Assert.Equal(Scenes.LOADING_SCREEN_SCENE, MySceneManager.ActiveScene());
-		Assert.Equal(Scenes.MAIN_MENU_SCENE, LoadingScreenSceneController.GetNextSceneToLoad());
+		Assert.Equal(Scenes.MAIN_MENU_SCENE, NextScene());
 		Assert.Equal(ConnectionState.Connected, atLoad);
 		Assert.Equal(ConnectionState.Disconnected, PhotonNetwork.connectionState);
 	}
@@ -202,7 +203,7 @@ public class BattleFlowTests
 		for (int i = 0; i < 3; i++)
 		{
 			Ship ship = Fleet.GetShip(i + 1);
-			Assert.Equal(GamePlaySceneController.GetOfflineShip(i), ship.GetShipData().GetName());
+			Assert.Equal(ShipsData.Instance.GetShipData(GamePlaySceneController.GetOfflineShip(i)).GetTranslatedFullName(), ship.GetShipData().GetTranslatedFullName());
 			Assert.Equal(i % 2 == 0 ? ShipTeam.EnemyTeam : ShipTeam.PlayerTeam, ship.GetShipGamePlayData().GetTeam());
 		}
 	}

@@ -60,7 +60,7 @@ public class ShellsTests
     {
         ShipShellsManager stockOf = Quiet().GetShipShellsManager();
         stockOf.SetShellsCountForEachType(stock);
-        stockOf.SetActiveShellType(type);
+        EngineHost.Set(stockOf, "mActiveShellType", type);
         List<Projectile> shells = Fire(0, 0, -3200);
         Assert.Equal(new[] { fired, fired, stock - fired }, new[] { shells.Count, Trails().Count, stockOf.GetShellsCount(type) });
         Assert.All(shells, p => Assert.InRange(p.mTrail.mSpeed, 750f, 850f));
