@@ -841,7 +841,7 @@ public class GamePlayCameraLook : MonoBehaviour
 			return new Vector2(-70, 50);	
 		}
 		if (zoom == CameraZoom.BATTLE_END) {
-			return new Vector2(-80, 0);
+			return new Vector2(-80, -0.001f);
 		}
 		
 		CSLog.ThrowException("Unknown zoom:" + zoom);

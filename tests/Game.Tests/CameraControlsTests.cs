@@ -187,17 +187,29 @@ public class CameraControlsTests
 		Assert.Equal(before.x + turn, Target.x, 3);
 	}
 
-	[Fact]
-	public void Camera_BattleEndViewAfterOneSecondAndShipStopsObeying()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Camera_BattleEndViewAfterOneSecondAndShipStopsObeying(bool spectatorLookedUp)
 	{
 		Orbit();
+		if (spectatorLookedUp)
+		{
+			Kill(Player, Enemy(0));
+			Frames(1.1f);
+			Pointer(1500, TouchPhase.Began, false);
+			EngineHost.SetMousePosition(new Vector2(1500, 1000));
+			Frames(2);
+			Assert.True(Cam.GetCurrentLook().y > 0);
+		}
 		for (int i = 0; i < 3; i++)
-			Kill(Enemy(i), Player);
+			Kill(Enemy(i), GamePlayShipsManager.Instance.GetPlayerTeamShip(spectatorLookedUp ? 1 : 0));
 		Frames(0.9f);
 		Assert.Equal(CameraState.BATTLE_END_ENTER, Cam.GetState());
 		Frames(0.6f);
 		Assert.Equal(CameraZoom.BATTLE_END, Cam.GetCurrentZoom());
 		Assert.True(Pos.y > 300);
+		Assert.False(float.IsNaN(Pos.x + Pos.y + Pos.z));
 		Tap(KeyCode.W);
 		Assert.Equal(0, Player.GetSpeedPosition());
 	}
