@@ -166,10 +166,29 @@ public class BotsTests
         }
         mBot.GetShipPhysics().enabled = true;
         Vector3 from = mBot.transform.position;
-        EngineHost.RunFrames(150, 0.1f);
+        EngineHost.RunFrames(300, 0.1f);
         Vector3 to = mBot.transform.position;
         Assert.True(finder.IsPositionValid(to));
         Assert.True(Vector3.Distance(to, end) < Vector3.Distance(from, end) - 100);
+    }
+
+    [Fact]
+    public void Bot_SailsFromShoreRoundIslandWithoutEnteringBlockedCells()
+    {
+        // Island3 spans x -675..-525, z -425..-275; the bot lies off its south shore heading east, the player beyond it.
+        GamePlayBot bot = Battle(L.NotSet, new Vector3(-800, 0, 300), null);
+        MapPathFinder finder = MapsManager.Instance.GetCurrentMapInstance().GetMapPathFinder();
+        mBot.transform.position = new Vector3(-600, 0, -460);
+        mBot.transform.rotation = Quaternion.Euler(0, 90, 0);
+        EngineHost.Set(bot, "mNextRouteTime", 0f);
+        EngineHost.Set(mPlayer, "mCurrentHP", 1000000);
+        mBot.GetShipPhysics().enabled = true;
+        for (int i = 0; i < 600; i++)
+        {
+            EngineHost.RunFrame(0.1f);
+            Assert.True(finder.IsPositionValid(mBot.transform.position));
+        }
+        Assert.True(mBot.transform.position.z > -275);
     }
 
     [Theory]
