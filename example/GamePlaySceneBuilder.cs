@@ -19,6 +19,7 @@ public static partial class GamePlaySceneBuilder
     private static GamePlayDamageFloatingPoints sFloatingPoints;
     private static GamePlayMinimapShip sMinimapShip;
     private static GamePlayShipTypeIcon sShipTypeIcon;
+    private static RectTransform sShipInfoIndicator;
     private static GameObject sMusicButton;
     private static GameObject sMusic;
 

@@ -57,6 +57,11 @@ public static partial class GamePlaySceneBuilder
         sShipTypeIcon = Ui<Image>("ShipTypeIcon", null, 0, 0, 24, 24).gameObject.AddComponent<GamePlayShipTypeIcon>();
         SetColors(sShipTypeIcon, true);
 
+        sShipInfoIndicator = Ui("ShipInfoIndicator", null, 0, 0, 160, 40);
+        sShipInfoIndicator.anchorMin = sShipInfoIndicator.anchorMax = Vector2.zero;
+        Label("Name", sShipInfoIndicator, 0, 10, 160, 20);
+        Label("HP", sShipInfoIndicator, 0, -10, 160, 20);
+
         sMusicButton = Ui<Button>("iOSMusicButton", null, 0, 0, 80, 80).gameObject;
         sMusic = new GameObject("iOSMusic");
         sMusic.AddComponent<AudioSource>();
@@ -80,8 +85,10 @@ public static partial class GamePlaySceneBuilder
         Panel("SpeedControls", controls.transform, 760, -380, 300, 250, true);
         RectTransform aiming = Ui("ArmedShipAiming", controls.transform, 0, 0, 400, 400);
         Set(aiming.gameObject.AddComponent<GamePlayArmedShipAiming>(), "mContent", Panel("Content", aiming, 0, 0, 400, 400, false));
-        RectTransform indicators = Ui("ShipInfoIndicators", controls.transform, 0, -440, 600, 120);
-        Set(indicators.gameObject.AddComponent<GamePlayShipInfoIndicators>(), "mContent", Panel("Content", indicators, 0, 0, 600, 120, false));
+        RectTransform indicators = Ui("ShipInfoIndicators", controls.transform, -960, -540, 1920, 1080);
+        indicators.pivot = Vector2.zero;
+        Set(indicators.gameObject.AddComponent<GamePlayShipInfoIndicators>(), "mContent", Panel("Content", indicators, 0, 0, 1920, 1080, false),
+            "mIndicatorPrefab", sShipInfoIndicator);
 
         RectTransform movement = Ui("MovementController", canvas, -760, -380, 300, 250);
         Set(movement.gameObject.AddComponent<GamePlayMovementController>(), "mSpectateUpDown", Panel("SpectateUpDown", movement, 0, 0, 120, 250, false),

@@ -10,6 +10,9 @@ using UnityEngine.UI;
 public static class Program
 {
     public const int sOfflineShips = 5;
+    private const float sDragPixelsPerDegree = 3f;
+
+    private static Vector2 sMousePosition;
 
     public static int Main(string[] args)
     {
@@ -42,6 +45,12 @@ public static class Program
         Console.WriteLine("Battle: state " + state);
         for (int frame = 0; frame < 60 * 1000; frame++)
         {
+            Ship player = GamePlayShipsManager.Instance.GetPlayerShip();
+            Ship enemy = player ? player.GetNearestEnemy(null) : null;
+            if (state == GamePlayState.Fighting && enemy)
+            {
+                DragCameraToward(enemy.transform.position + Vector3.up * 2);
+            }
             EngineHost.RunFrame(1f / 30f);
             if (game.GetGamePlayState() != state)
             {
@@ -81,6 +90,23 @@ public static class Program
         }
         Console.WriteLine("Saved statistics:" + saved);
         return end;
+    }
+
+    /// <summary>
+    /// The player's hand on the mouse: holds the button down from the screen centre and drags the camera a step
+    /// toward the point.
+    /// </summary>
+    public static void DragCameraToward(Vector3 point)
+    {
+        if (!Input.GetMouseButton(0))
+        {
+            sMousePosition = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+            EngineHost.SetMouseButton(0, true);
+        }
+        Transform camera = GamePlayGlobalData.Instance.GetWorldCamera().transform;
+        Vector3 look = Quaternion.LookRotation(point - camera.position).eulerAngles;
+        sMousePosition += new Vector2(MyMath.GetLookAngle(camera.eulerAngles.y, look.y), -MyMath.GetLookAngle(camera.eulerAngles.x, look.x)) * sDragPixelsPerDegree;
+        EngineHost.SetMousePosition(sMousePosition);
     }
 
     private static void PrintHud()

@@ -29,8 +29,8 @@ public class GamePlayBot : MonoBehaviour {
     private void Start() {
         mShip = GetComponent<Ship>();
         mTorpedoes = new GamePlayBotTorpedoes(mShip, GamePlayShipsManager.Instance.GetBotLevel());
-        mMainGuns = GetTurrets(ShipWeaponType.MainGun);
-        mSecondGuns = GetTurrets(ShipWeaponType.SecondGun);
+        mMainGuns = mShip.GetShipData().GetWeapons<TurretInstance>(ShipWeaponType.MainGun);
+        mSecondGuns = mShip.GetShipData().GetWeapons<TurretInstance>(ShipWeaponType.SecondGun);
         mRoute = new MapPathFinderRoute();
     }
 
@@ -39,59 +39,9 @@ public class GamePlayBot : MonoBehaviour {
             return;
         }
         mTorpedoes.ManualUpdate();
-        FireGuns(mMainGuns, ShipWeaponType.MainGun);
-        FireGuns(mSecondGuns, ShipWeaponType.SecondGun);
+        mShip.FireAtNearestEnemies(mMainGuns);
+        mShip.FireAtNearestEnemies(mSecondGuns);
         Sail();
-    }
-
-    private List<TurretInstance> GetTurrets(ShipWeaponType weaponType) {
-        List<TurretInstance> turrets = new List<TurretInstance>();
-        ShipData data = mShip.GetShipData();
-        for (int i = 0; i < data.WeaponClassOptionsCount(weaponType); i++) {
-            ShipWeaponClassOptions classOptions = data.GetWeaponClassOptions(weaponType, i);
-            for (int j = 0; j < classOptions.SpotsCount(); j++) {
-                turrets.Add((TurretInstance)classOptions.GetSpot(j).GetCurretWeapon());
-            }
-        }
-        return turrets;
-    }
-
-    private void FireGuns(List<TurretInstance> guns, ShipWeaponType weaponType) {
-        for (int i = 0; i < guns.Count; i++) {
-            if (guns[i].CanFire()) {
-                Ship target = GetNearestEnemy(guns[i], weaponType);
-                if (target) {
-                    guns[i].Fire(target.transform.position);
-                }
-            }
-        }
-    }
-
-    /// <summary>
-    /// Without a gun: the nearest fighting enemy to the ship; with one: the nearest it can hit.
-    /// </summary>
-    private Ship GetNearestEnemy(TurretInstance gun, ShipWeaponType weaponType) {
-        GamePlayShipsManager shipsManager = GamePlayShipsManager.Instance;
-        ShipTeam enemyTeam = ShipTeamMethods.GetOther(mShip.GetShipGamePlayData().GetTeam());
-        Vector3 position = gun ? gun.transform.position : transform.position;
-        Ship nearest = null;
-        float minDistance = 0;
-        for (int i = 0; i < shipsManager.TeamShipsCount(enemyTeam); i++) {
-            Ship enemy = shipsManager.GetTeamShip(enemyTeam, i);
-            float distance = Vector3.Distance(position, enemy.transform.position);
-            if (enemy.GetState() == ShipState.Fighting && (!nearest || distance < minDistance) && (!gun || CanShoot(gun, weaponType, enemy))) {
-                nearest = enemy;
-                minDistance = distance;
-            }
-        }
-        return nearest;
-    }
-
-    private bool CanShoot(TurretInstance gun, ShipWeaponType weaponType, Ship enemy) {
-        if (weaponType == ShipWeaponType.MainGun) {
-            return ProjectilesManager.Instance.ProjectileCanReachPosition(gun.transform.position, enemy.transform.position);
-        }
-        return ProjectilesManager.Instance.SecondaryCanShot(gun, mShip, enemy);
     }
 
     private void Sail() {
@@ -144,7 +94,7 @@ public class GamePlayBot : MonoBehaviour {
 
     private void PlanRoute() {
         mRoute.Clear();
-        Ship enemy = GetNearestEnemy(null, ShipWeaponType.MainGun);
+        Ship enemy = mShip.GetNearestEnemy(null);
         MapPathFinder pathFinder = MapsManager.Instance.GetCurrentMapInstance().GetMapPathFinder();
         Vector3 point;
         // A route from a blocked cell may run across land, so it starts from the nearest open water.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -122,6 +123,56 @@ public class Ship : MonoBehaviour
     public Transform GetDeckLevel()
     {
         return mDeckLevel;
+    }
+
+    /// <summary>
+    /// Fires each reloaded gun at the nearest enemy it can hit.
+    /// </summary>
+    public void FireAtNearestEnemies(List<TurretInstance> guns)
+    {
+        for (int i = 0; i < guns.Count; i++)
+        {
+            if (guns[i].CanFire())
+            {
+                Ship target = GetNearestEnemy(guns[i]);
+                if (target)
+                {
+                    guns[i].Fire(target.transform.position);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Without a gun: the nearest fighting enemy to the ship; with one: the nearest it can hit.
+    /// </summary>
+    public Ship GetNearestEnemy(TurretInstance gun)
+    {
+        GamePlayShipsManager shipsManager = GamePlayShipsManager.Instance;
+        ShipTeam enemyTeam = ShipTeamMethods.GetOther(mShipGamePlayData.GetTeam());
+        Vector3 position = gun ? gun.transform.position : transform.position;
+        Ship nearest = null;
+        float minDistance = 0;
+        for (int i = 0; i < shipsManager.TeamShipsCount(enemyTeam); i++)
+        {
+            Ship enemy = shipsManager.GetTeamShip(enemyTeam, i);
+            float distance = Vector3.Distance(position, enemy.transform.position);
+            if (enemy.GetState() == ShipState.Fighting && (!nearest || distance < minDistance) && (!gun || CanShoot(gun, enemy)))
+            {
+                nearest = enemy;
+                minDistance = distance;
+            }
+        }
+        return nearest;
+    }
+
+    private bool CanShoot(TurretInstance gun, Ship enemy)
+    {
+        if (gun.GetWeaponType() == ShipWeaponType.MainGun)
+        {
+            return ProjectilesManager.Instance.ProjectileCanReachPosition(gun.transform.position, enemy.transform.position);
+        }
+        return ProjectilesManager.Instance.SecondaryCanShot(gun, this, enemy);
     }
 
     /// <summary>

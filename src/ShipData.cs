@@ -70,4 +70,21 @@ public class ShipData : MonoBehaviour
     {
         return mWeaponClasses.FindAll(c => c.GetShipWeaponType() == type)[index];
     }
+
+    /// <summary>
+    /// The current weapon of every spot of every class of the type.
+    /// </summary>
+    public List<T> GetWeapons<T>(ShipWeaponType type) where T : WeaponInstance
+    {
+        List<T> weapons = new List<T>();
+        for (int i = 0; i < WeaponClassOptionsCount(type); i++)
+        {
+            ShipWeaponClassOptions classOptions = GetWeaponClassOptions(type, i);
+            for (int j = 0; j < classOptions.SpotsCount(); j++)
+            {
+                weapons.Add((T)classOptions.GetSpot(j).GetCurretWeapon());
+            }
+        }
+        return weapons;
+    }
 }

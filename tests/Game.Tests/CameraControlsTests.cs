@@ -215,6 +215,35 @@ public class CameraControlsTests
 	}
 
 	[Theory]
+	[InlineData(1, 0f, true)]
+	[InlineData(2, 0f, false)]
+	[InlineData(1, 300f, false)]
+	public void Aiming_DragOntoEnemyFiresMainGuns_NotOntoMateOrSea(int target, float aside, bool fires)
+	{
+		Orbit(0, 100, false, 2);
+		for (int i = 1; i < 6; i++)
+		{
+			UnityEngine.Object.Destroy(GamePlayShipsManager.Instance.GetShip(i).GetComponent<GamePlayBot>());
+			GamePlayShipsManager.Instance.GetShip(i).GetShipPhysics().Stop();
+		}
+		Ship ship = GamePlayShipsManager.Instance.GetShip(target);
+		ship.transform.position = new Vector3(0, 0, -100);
+		ship.transform.rotation = Quaternion.Euler(0, 90, 0);
+		ShipShellsManager shells = Player.GetShipShellsManager();
+		int stock = shells.GetShellsCount(shells.GetActiveShellType());
+		for (int i = 0; i < 60; i++)
+		{
+			Program.DragCameraToward(ship.transform.position + new Vector3(aside, 2, 0));
+			EngineHost.RunFrame(0.1f);
+		}
+		StatisticsMainGuns guns = GamePlayStatistics.Instance.GetStatisticsMainGuns();
+		Assert.Equal(fires, shells.GetShellsCount(shells.GetActiveShellType()) < stock);
+		Assert.Equal(fires, guns.mHits > 0);
+		Assert.Equal(StringUtils.GetFormatedInt(Player.GetShipGamePlayData().GetDamageDone()), EngineHost.Get<UnityEngine.UI.Text>(GamePlayGameInfo.Instance, "mDamage").text);
+		Assert.InRange(Player.GetShipGamePlayData().GetDamageDone(), guns.mDamage, int.MaxValue);
+	}
+
+	[Theory]
 	[InlineData(5, 1, 0, 5)]
 	[InlineData(1, 5, 0, 5)]
 	[InlineData(5, 1, 2, 1)]

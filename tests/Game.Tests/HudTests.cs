@@ -296,4 +296,29 @@ public class HudTests
 		G<CanvasGroup>(l, "mContent").alpha = 1;
 		Assert.Equal(0f, G<CanvasGroup>(Object.Instantiate(l), "mContent").alpha);
 	}
+
+	[Fact]
+	public void ShipInfoIndicators_NameAndHpAtShipOnScreen_HiddenBehindCameraOrSunk()
+	{
+		var ind = GamePlayShipInfoIndicators.Instance;
+		var c = GamePlayGlobalData.Instance.GetWorldCamera();
+		Assert.Equal(5, Kids<Text>(G<GameObject>(ind, "mContent").transform).Length);
+		var m = G<System.Collections.Generic.Dictionary<Ship, RectTransform>>(ind, "mIndicators")[S(1)];
+		System.Func<string> texts = () => Join(Kids<Text>(m), x => x.text);
+		Assert.Equal("Bot 1,18000 / 18000", texts());
+		Hit(1, 3, 1000);
+		F();
+		Vector3 v = c.WorldToViewportPoint(S(1).transform.position);
+		Assert.Equal("Bot 1,17000 / 18000", texts());
+		Assert.Equal(new Vector2(v.x * 1920, v.y * 1080), m.anchoredPosition);
+		S(1).transform.position = c.transform.position - c.transform.forward * 100;
+		F();
+		Assert.False(m.gameObject.activeSelf);
+		S(1).transform.position = c.transform.position + c.transform.forward * 500;
+		F();
+		Assert.True(m.gameObject.activeSelf);
+		Hit(1, 3, 99999);
+		F();
+		Assert.False(m.gameObject.activeSelf);
+	}
 }

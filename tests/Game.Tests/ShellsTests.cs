@@ -18,7 +18,7 @@ public class ShellsTests
     private static string Text(Component c, string field) => Get<Text>(c, field).text;
     private static int Fx(string path) => GameObject.FindGameObjectsWithTag(path).Length;
 
-    // Battle without bots or their shells, FX tagged; returns the player's destroyer.
+    // Battle without bots, the player's aiming or their shells, FX tagged; returns the player's destroyer.
     private static Ship Quiet(Action beforeLoad = null)
     {
         TestScenes.Reset();
@@ -30,6 +30,7 @@ public class ShellsTests
             UnityEngine.Object.Destroy(Ship(i).GetComponent<GamePlayBot>());
             Ship(i).GetShipPhysics().Stop();
         }
+        GamePlayArmedShipAiming.Instance.Hide();
         while (Shells().Count + Trails().Count > 0) EngineHost.RunFrame(0.1f);
         foreach (string fx in new[] { Sea, Boom }) Resources.Load<GameObject>(fx).tag = fx;
         return Ship(0);
