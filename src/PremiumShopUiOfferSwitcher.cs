@@ -56,12 +56,15 @@ public class PremiumShopUiOfferSwitcher : MonoBehaviour
     private void ResetAutoshitch()
     {
         StopAllCoroutines();
-        StartCoroutine(AutoSwitching());
+        if (mAllowAutoSwitch)
+        {
+            StartCoroutine(AutoSwitching());
+        }
     }
 
     /// <summary>
-    /// Advances one slide every mAutoSwitchTime seconds until disabled; every manual change
-    /// restarts the wait.
+    /// Advances one slide every mAutoSwitchTime seconds until disabled; while auto switching is
+    /// allowed, every manual change restarts the wait.
     /// </summary>
     private IEnumerator AutoSwitching()
     {

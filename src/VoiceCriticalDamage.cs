@@ -44,6 +44,11 @@ public class VoiceCriticalDamage : MonoBehaviour
                 mLastHP = playerShip.GetCurrentHP();
             }
         }
+        else
+        {
+            // No window is open: the baseline follows the HP, also when it rises.
+            mLastHP = playerShip.GetCurrentHP();
+        }
     }
 
     /// <summary>

@@ -172,7 +172,7 @@ public class PremiumShopTests
     }
 
     [Fact]
-    public void SwitcherWrapsSelectsAndRestartsAutoSwitch()
+    public void SwitcherWrapsSelectsAndRestartsAutoSwitchOnlyWhenAllowed()
     {
         Sales[0].GetOfferList().Add("GoldLarge");
         UpdateDaily();
@@ -189,5 +189,9 @@ public class PremiumShopTests
         Assert.Equal("GoldLarge", Shown(Slot));
         EngineHost.RunFrames(5, 0.1f);
         Assert.Equal("DailyStarterPack", Shown(Slot));
+        Switcher.mAllowAutoSwitch = false;
+        Switcher.ChangeToNextSlide();
+        EngineHost.RunFrames(15, 0.1f);
+        Assert.Equal("DailyCaptainPack", Shown(Slot));
     }
 }
