@@ -26,8 +26,8 @@ public class GamePlayBotTorpedoes {
     public GamePlayBotTorpedoes(Ship ship, GamePlayBotDifficultyLevel botLevel) {
         mShip = ship;
         mBotLevel = botLevel;
-        // Every bot throw uses the narrow spread, since it is the manager's active type passed at
-        // line 82.
+        // Every bot throw uses the narrow spread, since it is the manager's active type passed to
+        // Throw in ManualUpdate.
         mShip.GetShipTorpedoesManager().SetActiveSpreadType(TorpedoSpreadType.Narrow);
         mEnemies = new List<Ship>();
         ShipTeam enemyTeam = ShipTeamMethods.GetOther(mShip.GetShipGamePlayData().GetTeam());

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 ///<summary>
-/// See comments to GamePlayDamageFloatingPointEffect.
+/// See comments to GamePlayDamageFloatingPointsManager.
 ///</summary>
 public struct GamePlayDamageFloatingPointData
 {

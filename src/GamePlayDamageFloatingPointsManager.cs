@@ -95,7 +95,7 @@ public class GamePlayDamageFloatingPointsManager : MonoBehaviour
 
                             // Average of the merged points, e.g. two hits at x = 0 and x = 10 give
                             // x = 5.
-                            averagePoint /= (float)count;
+                            averagePoint /= count;
                             StartFloatingPoints(averagePoint, damage);
                         }
                         // At most one merged number is started per frame; the rest wait for later

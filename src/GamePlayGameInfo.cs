@@ -83,7 +83,7 @@ public class GamePlayGameInfo : MonoBehaviour
         if (enemyTeamSize != mLastEnemyTeamSize)
         {
             mLastEnemyTeamSize = enemyTeamSize;
-            mEnemyTeamSize.text = mLastEnemyTeamSize.ToString(); ;
+            mEnemyTeamSize.text = mLastEnemyTeamSize.ToString();
         }
 
         Ship playerShip = GamePlayShipsManager.Instance.GetPlayerShip();

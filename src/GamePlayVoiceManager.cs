@@ -60,7 +60,7 @@ public class GamePlayVoiceManager : MonoBehaviour
         if (sInstance == null)
         {
             GamePlayVoiceManager prefab = Resources.Load<GamePlayVoiceManager>("VoiceManager");
-            sInstance = (GamePlayVoiceManager)Instantiate(prefab);
+            sInstance = Instantiate(prefab);
             sInstance.name = prefab.name;
         }
     }

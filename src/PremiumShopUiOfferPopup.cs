@@ -177,20 +177,20 @@ public class PremiumShopUiOfferPopup : MonoBehaviour
         List<Sprite> screenshots = mCurrentOffer.GetScreenshots();
         // Counts are read before the null check, so GetScreenshots must return a list, even an
         // empty one.
-        bool mheremanyscreenshots = screenshots.Count > 1;
+        bool haveManyScreenshots = screenshots.Count > 1;
         bool haveScreenshots = screenshots.Count > 0;
         mScreenshotField.gameObject.SetActive(haveScreenshots);
         if (screenshots != null && haveScreenshots)
         {
-            mScreenshotSwitcher.gameObject.SetActive(mheremanyscreenshots);
+            mScreenshotSwitcher.gameObject.SetActive(haveManyScreenshots);
             // One dot is made per screenshot, and the first image is shown at once, not after the
             // first auto switch.
             mScreenshotSwitcher.CreateSwitchers(mCurrentOffer.GetScreenshots().Count);
             OnScreenChanged(0);
             mScreenshotSwitcher.UpdateSwitchers();
             // Side arrows and dots are shown only when there are two or more screenshots.
-            mLeftSideButton.gameObject.SetActive(mheremanyscreenshots);
-            mRightSideButton.gameObject.SetActive(mheremanyscreenshots);
+            mLeftSideButton.gameObject.SetActive(haveManyScreenshots);
+            mRightSideButton.gameObject.SetActive(haveManyScreenshots);
         }
 
 
