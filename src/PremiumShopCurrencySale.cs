@@ -51,22 +51,22 @@ public class PremiumShopCurrencySale : PremiumShopSaleBase
             realOffers.Add(PremiumShop.Instance.GetOfferByName(productName));
         }
 
-        foreach (PremiumShopOffer go in realOffers)
+        foreach (PremiumShopOffer offer in realOffers)
         {
             bool add = true;
-            if (!go.IsReadyProduct())
+            if (!offer.IsReadyProduct())
             {
                 add = false;
             }
 
             if (add)
             {
-                sortedOffers.Add(go);
+                sortedOffers.Add(offer);
             }
         }        
 
         // OrderByDescending is stable, so offers with equal discounts keep their order from
         // mProductsForSell.
-        mOffers = sortedOffers.OrderByDescending(go => go.GetDiscountValue()).ToList();
+        mOffers = sortedOffers.OrderByDescending(offer => offer.GetDiscountValue()).ToList();
     }
 }

@@ -63,7 +63,7 @@ public class PremiumShopDailySale : PremiumShopSaleBase
     {
         base.ChacheDialyOffers();
 
-        List<PremiumShopOffer> sortedOffers = new List<PremiumShopOffer>();
+        List<PremiumShopOffer> readyOffers = new List<PremiumShopOffer>();
         int dayIndex = 0;
         switch (mSaleType)
         {
@@ -110,14 +110,14 @@ public class PremiumShopDailySale : PremiumShopSaleBase
                 break;
         }
 
-        List<PremiumShopOffer> temp1 = new List<PremiumShopOffer>();
+        List<PremiumShopOffer> candidateOffers = new List<PremiumShopOffer>();
         PremiumShopSpecialDateSale sale = PremiumShop.Instance.GetActiveSale();
         bool isSaleEnabled = sale != null;
         if (isSaleEnabled)
         {
             foreach (string offerName in sale.GetOfferList())
             {
-                temp1.Add(PremiumShop.Instance.GetOfferByName(offerName));
+                candidateOffers.Add(PremiumShop.Instance.GetOfferByName(offerName));
             }
         }
         else
@@ -125,13 +125,13 @@ public class PremiumShopDailySale : PremiumShopSaleBase
             PremiumShopDailySaleDay saleDay = mSaleCalendar[dayIndex];
             foreach (string offerName in saleDay.GetOfferList())
             {
-                temp1.Add(PremiumShop.Instance.GetOfferByName(offerName));
+                candidateOffers.Add(PremiumShop.Instance.GetOfferByName(offerName));
             }
         }
 
         // Offers that are not ready products are dropped, so the list can end up empty and the
         // slot is hidden.
-        foreach (PremiumShopOffer offer in temp1)
+        foreach (PremiumShopOffer offer in candidateOffers)
         {
             bool addOffer = true;
             if (!offer.IsReadyProduct())
@@ -141,11 +141,11 @@ public class PremiumShopDailySale : PremiumShopSaleBase
 
             if (addOffer)
             {
-                sortedOffers.Add(offer);
+                readyOffers.Add(offer);
             }
         }
 
-        mDialyOffers = sortedOffers;
+        mDialyOffers = readyOffers;
     }
 
     private void OnChangeSliderEvent(int index)

@@ -45,22 +45,22 @@ public class PremiumShopShipSale : PremiumShopSaleBase
         List<PremiumShopOffer> sortedOffers = new List<PremiumShopOffer>();
 
         List<PremiumShopOffer> realOffers = PremiumShop.Instance.GetOfferList();
-        foreach (PremiumShopOffer go in realOffers)
+        foreach (PremiumShopOffer offer in realOffers)
         {
             bool add = true;
-            if (go.GetSaleType() != PremiumShopSaleType.Ship)
+            if (offer.GetSaleType() != PremiumShopSaleType.Ship)
             {
                 add = false;
             }
 
-            if (!go.IsReadyProduct())
+            if (!offer.IsReadyProduct())
             {
                 add = false;
             }
 
             if (add)
             {
-                sortedOffers.Add(go);
+                sortedOffers.Add(offer);
             }
         }
 
@@ -69,8 +69,8 @@ public class PremiumShopShipSale : PremiumShopSaleBase
         // Sorted by how far the ship's unlock level is from the player's level, closest first; for
         // example, at level 10 a ship unlocking at 12 (distance 2) comes before one at 5 (distance
         // 5). Ties are broken by rarity.
-        sortedOffers = sortedOffers.OrderBy(go => Mathf.Abs(ShipsData.Instance.GetShipData(PremiumShop.Instance.GetProduct(go.GetMainProductPlacement().GetProductName()).GetName()).GetMinimumLevelToUnlock() - playerLevel))
-            .ThenBy(go => go.GetRarity())
+        sortedOffers = sortedOffers.OrderBy(offer => Mathf.Abs(ShipsData.Instance.GetShipData(PremiumShop.Instance.GetProduct(offer.GetMainProductPlacement().GetProductName()).GetName()).GetMinimumLevelToUnlock() - playerLevel))
+            .ThenBy(offer => offer.GetRarity())
             .ToList();
 
         mOffers = sortedOffers;
