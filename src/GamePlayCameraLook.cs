@@ -461,8 +461,7 @@ public class GamePlayCameraLook : MonoBehaviour
 					Input.acceleration.y - mCalibratedState.y :
 					-(Input.acceleration.z - mCalibratedState.z);
 
-				var vector = (Vector3)new Vector2(x, -y) * mSensitivity;
-				mTargetLook += new Vector2(vector.x, vector.y) * (mWorldCamera.fieldOfView / 60f) * 2.0f;
+				mTargetLook += new Vector2(x, -y) * mSensitivity * (mWorldCamera.fieldOfView / 60f) * 2.0f;
 			}
 		}
 		else if (mState == CameraState.SPECTATING_ENTER)
@@ -752,7 +751,7 @@ public class GamePlayCameraLook : MonoBehaviour
 		}
 
 		// Ratio that stretches local X so the ellipse becomes a circle of radius cameraPanTilt.z;
-		// laerp divides it back out afterwards. For a box of x 20, z 40 this is 2, so X is doubled
+		// cameraPos divides it back out afterwards. For a box of x 20, z 40 this is 2, so X is doubled
 		// before the intersection.
 		var bonusSegmX = cameraPanTilt.z / cameraPanTilt.x;
 
@@ -796,28 +795,28 @@ public class GamePlayCameraLook : MonoBehaviour
 		}
 
 		//return uncompensated angle value
-		Vector3 laerp = Vector3.Scale(cp, new Vector3(1/bonusSegmX, 0, 1));
+		Vector3 cameraPos = Vector3.Scale(cp, new Vector3(1/bonusSegmX, 0, 1));
 		if(zoom == CameraZoom.BINOCULUS)
 		{
-			laerp += Vector3.up * cameraPanTilt.y*1f;
-			var lookDir = (localLook - laerp).normalized;
+			cameraPos += Vector3.up * cameraPanTilt.y*1f;
+			var lookDir = (localLook - cameraPos).normalized;
 			// Pushes the binocular camera back along the look direction by twice its distance from
 			// the local origin.
-			laerp += lookDir * laerp.magnitude*2f;
+			cameraPos += lookDir * cameraPos.magnitude*2f;
 			// If that pull-back dropped it below the deck, it slides back along the look ray until
 			// it is level with the deck.
-			if (laerp.y < deckPos.y)
+			if (cameraPos.y < deckPos.y)
 			{
-				laerp -= lookDir * ((deckPos.y - laerp.y) / -lookDir.y);
+				cameraPos -= lookDir * ((deckPos.y - cameraPos.y) / -lookDir.y);
 			}
 		}
 		else
 		{
-			laerp += Vector3.up * (deckPos.y+cameraPanTilt.y);
+			cameraPos += Vector3.up * (deckPos.y+cameraPanTilt.y);
 		}
-		laerp = local2World.MultiplyPoint(laerp);
+		cameraPos = local2World.MultiplyPoint(cameraPos);
 		
-		return new CameraLook(laerp, Quaternion.LookRotation(maxLook - laerp), fov);
+		return new CameraLook(cameraPos, Quaternion.LookRotation(maxLook - cameraPos), fov);
 	}
 	
 	///<summary>

@@ -40,8 +40,8 @@ public class LevelBoundaries : MonoBehaviour
     public void SetSize(int size)
     {
         mHalf = size * 0.5f;
-        float plane_scale = mHalf / 5.0f;
-        transform.localScale = new Vector3(plane_scale, 5, plane_scale);
+        float planeScale = mHalf / 5.0f;
+        transform.localScale = new Vector3(planeScale, 5, planeScale);
     }
 
     public Vector3 ClampPoint(Vector3 point)
@@ -107,12 +107,10 @@ public class LevelBoundaries : MonoBehaviour
         if (playerShip == null)
             return;
 
-        // Camera's position
-        float dist1 = GetMinDitanceToBorder(GamePlayGlobalData.Instance.GetWorldCameraPos());
-        // Ship's position
-        float dist2 = GetMinDitanceToBorder(playerShip.transform.position);
+        float cameraDist = GetMinDitanceToBorder(GamePlayGlobalData.Instance.GetWorldCameraPos());
+        float shipDist = GetMinDitanceToBorder(playerShip.transform.position);
 
-        float minDist = Mathf.Min(dist1, dist2);
+        float minDist = Mathf.Min(cameraDist, shipDist);
 
         // Hidden at 1000 units or more from an edge; between 500 and 1000 it stays enabled at
         // alpha 0, and below 500 alpha rises linearly, e.g. 250 units gives 0.5.

@@ -147,7 +147,7 @@ public class MapPathFinder
 
     bool found = false;
     bool go = false;
-    bool validCell;
+    bool onBlockedCell;
 
     do
     {
@@ -166,7 +166,7 @@ public class MapPathFinder
 
         // When the current cell is blocked, every neighbour can be entered. This lets a route
         // leave a start cell that lies on land.
-        validCell = !mValidCells[y, x];
+        onBlockedCell = !mValidCells[y, x];
 
         m1 = x - 1; n1 = y + 1;
         m2 = x;     n2 = y + 1;
@@ -181,7 +181,7 @@ public class MapPathFinder
 
         if (m1 > -1 && n1 < sGridSize)
         {
-          if (mValidCells[n1, m1] || validCell)
+          if (mValidCells[n1, m1] || onBlockedCell)
           {
             if (mLengths[n1, m1] == 0)
             {
@@ -196,7 +196,7 @@ public class MapPathFinder
 
         if (n2 < sGridSize)
         {
-          if (mValidCells[n2, m2] || validCell)
+          if (mValidCells[n2, m2] || onBlockedCell)
           {
             if (mLengths[n2, m2] == 0)
             {
@@ -211,7 +211,7 @@ public class MapPathFinder
 
         if (m3 < sGridSize && n3 < sGridSize)
         {
-          if (mValidCells[n3, m3] || validCell)
+          if (mValidCells[n3, m3] || onBlockedCell)
           {
             if (mLengths[n3, m3] == 0)
             {
@@ -226,7 +226,7 @@ public class MapPathFinder
 
         if (m4 > -1)
         {
-          if (mValidCells[n4, m4] || validCell)
+          if (mValidCells[n4, m4] || onBlockedCell)
           {
             if (mLengths[n4, m4] == 0)
             {
@@ -241,7 +241,7 @@ public class MapPathFinder
 
         if (m5 < sGridSize)
         {
-          if (mValidCells[n5, m5] || validCell)
+          if (mValidCells[n5, m5] || onBlockedCell)
           {
             if (mLengths[n5, m5] == 0)
             {
@@ -256,7 +256,7 @@ public class MapPathFinder
 
         if (m6 > -1 && n6 > -1)
         {
-          if (mValidCells[n6, m6] || validCell)
+          if (mValidCells[n6, m6] || onBlockedCell)
           {
             if (mLengths[n6, m6] == 0)
             {
@@ -271,7 +271,7 @@ public class MapPathFinder
 
         if (n7 > -1)
         {
-          if (mValidCells[n7, m7] || validCell)
+          if (mValidCells[n7, m7] || onBlockedCell)
           {
             if (mLengths[n7, m7] == 0)
             {
@@ -286,7 +286,7 @@ public class MapPathFinder
 
         if (m8 < sGridSize && n8 > -1)
         {
-          if (mValidCells[n8, m8] || validCell)
+          if (mValidCells[n8, m8] || onBlockedCell)
           {
             if (mLengths[n8, m8] == 0)
             {
@@ -438,17 +438,16 @@ public class MapPathFinder
     {
       for (int i = 0; i < sGridSize; ++i)
       {
-        // j is the row along world z and i the column along world x. That is why the Vector3
-        // components look swapped.
-        float x0 = half + j * delta;
-        float z0 = half + i * delta;
-        float x1 = half + j * delta + delta;
-        float z1 = half + i * delta + delta;
+        // j is the row along world z and i the column along world x.
+        float z0 = half + j * delta;
+        float x0 = half + i * delta;
+        float z1 = half + j * delta + delta;
+        float x1 = half + i * delta + delta;
 
-        Vector3 p0 = new Vector3(z0, 0, x0);
-        Vector3 p1 = new Vector3(z1, 0, x0);
-        Vector3 p2 = new Vector3(z0, 0, x1);
-        Vector3 p3 = new Vector3(z1, 0, x1);
+        Vector3 p0 = new Vector3(x0, 0, z0);
+        Vector3 p1 = new Vector3(x1, 0, z0);
+        Vector3 p2 = new Vector3(x0, 0, z1);
+        Vector3 p3 = new Vector3(x1, 0, z1);
 
         Vector3 up = new Vector3(0, 1000, 0);
         Vector3 dn = -Vector3.up;
@@ -515,15 +514,15 @@ public class MapPathFinder
           continue;
         }
 
-        float x0 = half + j * delta;
-        float z0 = half + i * delta;
-        float x1 = half + j * delta + delta;
-        float z1 = half + i * delta + delta;
+        float z0 = half + j * delta;
+        float x0 = half + i * delta;
+        float z1 = half + j * delta + delta;
+        float x1 = half + i * delta + delta;
 
-        vertices[vIndex + 0] = new Vector3(z0, 0.1f, x0);
-        vertices[vIndex + 1] = new Vector3(z1, 0.1f, x0);
-        vertices[vIndex + 2] = new Vector3(z0, 0.1f, x1);
-        vertices[vIndex + 3] = new Vector3(z1, 0.1f, x1);
+        vertices[vIndex + 0] = new Vector3(x0, 0.1f, z0);
+        vertices[vIndex + 1] = new Vector3(x1, 0.1f, z0);
+        vertices[vIndex + 2] = new Vector3(x0, 0.1f, z1);
+        vertices[vIndex + 3] = new Vector3(x1, 0.1f, z1);
 
         triangles[fIndex + 0] = vIndex;
         triangles[fIndex + 1] = vIndex + 2;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class ProjectileMath
 {
-    private const float sGravity = 19.62f;
+    public const float sGravity = 19.62f;
 
     /// <summary>The low angle, in radians, whose arc passes through the end point; the angle of longest reach along that
     /// direction when the point is out of reach.</summary>

@@ -156,7 +156,7 @@ public class ProjectileTrailsManager : MonoBehaviour
             lastPos = trail.mDirectionAndSpeed * time;
             // The head sits on the same arc as the shell: y = vy*t - 19.62*t^2, as in
             // ProjectilesManager, so trail and shell stay together.
-            lastPos.y = trail.mVerticalSpeed * time - 19.62f * time * time;
+            lastPos.y = trail.mVerticalSpeed * time - ProjectileMath.sGravity * time * time;
             lastPos += trail.mStart;
 
             trail.mDistanceTraveled += trail.mSpeed * deltaTime;
@@ -235,7 +235,7 @@ public class ProjectileTrailsManager : MonoBehaviour
                 }
 
                 currentPos = trail.mDirectionAndSpeed * time;
-                currentPos.y = trail.mVerticalSpeed * time - 19.62f * time * time;
+                currentPos.y = trail.mVerticalSpeed * time - ProjectileMath.sGravity * time * time;
                 currentPos += trail.mStart;
                 
                 uvX -= (trail.mSpeed * deltaBackLength);

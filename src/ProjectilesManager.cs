@@ -220,7 +220,7 @@ public class ProjectilesManager : MonoBehaviour
         {
             float currentTime = time * i;
             Vector3 currentPos = directionAndSpeed * currentTime;
-            currentPos.y = verticalSpeed * currentTime - 19.62f * currentTime * currentTime;
+            currentPos.y = verticalSpeed * currentTime - ProjectileMath.sGravity * currentTime * currentTime;
             currentPos += start;
             Vector3 difference = currentPos - lastPos;
 
@@ -313,8 +313,8 @@ public class ProjectilesManager : MonoBehaviour
         Vector2 maxU_minV2 = new Vector2(uy, 0.0f);
 
         Vector3 lastPos = Vector3.zero;
-        Vector3 currentPos = Vector3.zero;
-        Vector3 currentDir = Vector3.zero;
+        Vector3 direction = Vector3.zero;
+        Vector3 movement = Vector3.zero;
         Vector3 endTailPos = Vector3.zero;
 
         Color color = Color.white;
@@ -346,20 +346,19 @@ public class ProjectilesManager : MonoBehaviour
             }
             
             lastPos = projectile.mDirectionAndSpeed * time;
-            lastPos.y = projectile.mVerticalSpeed * time - 19.62f * time * time;
+            lastPos.y = projectile.mVerticalSpeed * time - ProjectileMath.sGravity * time * time;
             lastPos += projectile.mStart;
 
-            currentDir = lastPos - projectile.mLast;
-            // From here on currentPos holds the unit flight direction, not a position.
-            currentPos = currentDir.normalized;
+            movement = lastPos - projectile.mLast;
+            direction = movement.normalized;
 
-            float magnitude = currentDir.magnitude;
+            float magnitude = movement.magnitude;
 
             int mask = mTerrainColliderLayerMask | mShipHullColliderLayerMask | mShipDeckColliderLayerMask;
 
             // The ray reaches 1.5 times this frame's movement, so fast frames still catch a
             // surface just ahead of the shell.
-            int length = Physics.RaycastNonAlloc(projectile.mLast, currentPos, mRayCastHits, magnitude * 1.5f, mask, QueryTriggerInteraction.Ignore);
+            int length = Physics.RaycastNonAlloc(projectile.mLast, direction, mRayCastHits, magnitude * 1.5f, mask, QueryTriggerInteraction.Ignore);
 
             bool shouldDestroyProjectile = false;
 
@@ -381,7 +380,7 @@ public class ProjectilesManager : MonoBehaviour
 
                 // Explosion effects are set 2 units back along the flight path, on the incoming
                 // side of the surface.
-                Vector3 explosionPoint = raycastPoint - (currentPos * 2.0f);
+                Vector3 explosionPoint = raycastPoint - (direction * 2.0f);
                
                 ShipHullCollider hullCollider = mRayCastHits[minRaycastIndex].transform.GetComponent<ShipHullCollider>();
 
@@ -393,7 +392,7 @@ public class ProjectilesManager : MonoBehaviour
                     // flying.
                     if (ship != projectile.mOwnerShip)
                     {
-                        float hitAngle = Vector3.Angle(raycastHit.normal, -currentPos);
+                        float hitAngle = Vector3.Angle(raycastHit.normal, -direction);
                        
                         // At a grazing angle, between 85 and 90 degrees from the normal, the hull
                         // takes no damage and only a ricochet sound plays; the shell is still
@@ -477,7 +476,7 @@ public class ProjectilesManager : MonoBehaviour
                 projectile.mLast = lastPos;
                 // The tail runs up to 60 units behind the head, shorter for a shell that has not
                 // yet flown that far.
-                endTailPos = lastPos - (currentPos * Mathf.Min(sProjectileTailLength, projectile.mDistanceTraveled));
+                endTailPos = lastPos - (direction * Mathf.Min(sProjectileTailLength, projectile.mDistanceTraveled));
 
                 ShellType shellType = projectile.mShellType;
 
